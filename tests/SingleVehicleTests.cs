@@ -1,0 +1,42 @@
+using UnityEngine;
+using Xunit;
+
+public class SingleVehicleTests
+{
+    private readonly TestScene scene = new TestScene();
+
+    private ObjectTriggerVehicleMovement Zone(GameObject vehicle, bool infiniteMovement = false)
+    {
+        ObjectTriggerVehicleMovement zone = scene.Zone<ObjectTriggerVehicleMovement>(Vector3.zero);
+        TestScene.Set(zone, "targetVehicle", vehicle);
+        TestScene.Set(zone, "moveSpeed", 5f);
+        TestScene.Set(zone, "forwardDuration", 1f);
+        TestScene.Set(zone, "backwardDuration", 1f);
+        TestScene.Set(zone, "pauseDuration", 0.5f);
+        TestScene.Set(zone, "infiniteMovement", infiniteMovement);
+        return zone;
+    }
+
+    private static GameObject Vehicle()
+    {
+        GameObject vehicle = new GameObject("Vehicle");
+        vehicle.transform.position = new Vector3(10f, 0f, 0f);
+        return vehicle;
+    }
+
+    [Fact]
+    public void TransformVehicleDrivesForwardThenBack()
+    {
+        GameObject vehicle = Vehicle();
+        ObjectTriggerVehicleMovement zone = Zone(vehicle);
+        TestScene.Run(0.1f);
+
+        scene.Enter(zone);
+        TestScene.Run(1f);
+        Assert.Equal(5f, vehicle.transform.position.z, 0.2f);
+
+        TestScene.Run(2f);
+        Assert.Equal(0f, vehicle.transform.position.z, 0.2f);
+        Assert.Equal(10f, vehicle.transform.position.x, 0.001f);
+    }
+}

@@ -1,0 +1,63 @@
+using System;
+using System.Reflection;
+using UnityEngine;
+using Xunit;
+
+// The engine stand-in is static: tests run one at a time, each in a new scene.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>
+/// A scene built in code as the example builds it: a trigger object with a BoxCollider, and zones
+/// holding the scripts, run frame by frame through Engine.Step.
+/// </summary>
+internal sealed class TestScene
+{
+    public const float Frame = 0.02f;
+    private static readonly Vector3 away = new Vector3(0f, 0f, -50f);
+
+    public readonly GameObject player;
+
+    public TestScene()
+    {
+        Engine.NewScene();
+        player = new GameObject("Player");
+        player.AddComponent<BoxCollider>();
+        player.transform.position = away;
+    }
+
+    // A zone object holding the script, with the player as its trigger object.
+    public T Zone<T>(Vector3 position) where T : MonoBehaviour, new()
+    {
+        GameObject zone = new GameObject("Zone " + typeof(T).Name);
+        zone.transform.position = position;
+        T script = zone.AddComponent<T>();
+        Set(script, "triggerObject", player);
+        return script;
+    }
+
+    // Sets a [SerializeField] field, as Unity's scene loading does.
+    public static void Set(object target, string field, object value)
+    {
+        target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).SetValue(target, value);
+    }
+
+    public void Enter(Component zone)
+    {
+        player.transform.position = zone.transform.position;
+        Engine.Step(Frame);
+    }
+
+    public void Leave()
+    {
+        player.transform.position = away;
+        Engine.Step(Frame);
+    }
+
+    public static void Run(float seconds)
+    {
+        for (int i = 0; i < Math.Round(seconds / Frame); i++)
+        {
+            Engine.Step(Frame);
+        }
+    }
+}
