@@ -96,6 +96,11 @@ public class ObjectTriggerVehicleMovement : MonoBehaviour
             // without a target vehicle.
             enabled = false;
         }
+        else
+        {
+            // 차량 컨트롤러 검색 및 저장
+            vehicleController = targetVehicle.GetComponent<VehicleController>();
+        }
     }
 
     /// <summary>

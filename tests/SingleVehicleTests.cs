@@ -39,4 +39,26 @@ public class SingleVehicleTests
         Assert.Equal(0f, vehicle.transform.position.z, 0.2f);
         Assert.Equal(10f, vehicle.transform.position.x, 0.001f);
     }
+
+    [Fact]
+    public void ControllerVehicleIsDrivenThroughItsController()
+    {
+        GameObject vehicle = Vehicle();
+        vehicle.AddComponent<VehicleController>();
+        Rigidbody body = vehicle.AddComponent<Rigidbody>();
+        ObjectTriggerVehicleMovement zone = Zone(vehicle);
+        TestScene.Run(0.1f);
+
+        scene.Enter(zone);
+        TestScene.Run(1f);
+        Assert.Equal(5f, vehicle.transform.position.z, 0.2f);
+        Assert.Equal(Vector3.zero, body.linearVelocity);
+
+        TestScene.Run(2.5f);
+        Vector3 end = vehicle.transform.position;
+        Assert.Equal(0f, end.z, 0.2f);
+        TestScene.Run(1f);
+        Assert.Equal(end, vehicle.transform.position);
+        Assert.Equal(Vector3.zero, body.linearVelocity);
+    }
 }
