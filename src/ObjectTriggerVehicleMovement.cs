@@ -121,8 +121,8 @@ public class ObjectTriggerVehicleMovement : MonoBehaviour
             return;
         }
 
-        // 이미 트리거되었고 여러 번 트리거가 허용되지 않으면 무시
-        if (isTriggered && !canTriggerMultipleTimes)
+        // 이미 트리거되었으면 무시 (쿨다운 완료 또는 StopVehicleMovement 초기화 후 다시 트리거 가능)
+        if (isTriggered)
         {
             return;
         }

@@ -61,4 +61,27 @@ public class SingleVehicleTests
         Assert.Equal(end, vehicle.transform.position);
         Assert.Equal(Vector3.zero, body.linearVelocity);
     }
+
+    [Fact]
+    public void CooldownHoldsBackANewTrigger()
+    {
+        GameObject vehicle = Vehicle();
+        ObjectTriggerVehicleMovement zone = Zone(vehicle);
+        TestScene.Set(zone, "canTriggerMultipleTimes", true);
+        TestScene.Set(zone, "triggerCooldown", 1f);
+        TestScene.Run(0.1f);
+
+        scene.Enter(zone);
+        TestScene.Run(3.2f);
+        scene.Leave();
+        scene.Enter(zone);
+        TestScene.Run(0.5f);
+        Assert.Equal(0f, vehicle.transform.position.z, 0.2f);
+
+        TestScene.Run(0.5f);
+        scene.Leave();
+        scene.Enter(zone);
+        TestScene.Run(0.5f);
+        Assert.Equal(2.5f, vehicle.transform.position.z, 0.2f);
+    }
 }
