@@ -230,10 +230,11 @@ public class ObjectTriggerDualVehicleMovement : MonoBehaviour
 
         // 코루틴 중지
         if (vehicle1Coroutine != null) StopCoroutine(vehicle1Coroutine);
-        // StopCoroutine ends each vehicle coroutine at its current yield, so its final stop step
-        // after the loop never runs and a vehicle can keep its last controller command or
-        // velocity.
         if (vehicle2Coroutine != null) StopCoroutine(vehicle2Coroutine);
+
+        // 중지된 코루틴은 최종 정지를 실행하지 않으므로 여기서 차량 정지
+        if (targetVehicle1 != null) StopVehicle(targetVehicle1, vehicleController1);
+        if (targetVehicle2 != null) StopVehicle(targetVehicle2, vehicleController2);
 
         isMoving = false;
 
@@ -281,8 +282,8 @@ public class ObjectTriggerDualVehicleMovement : MonoBehaviour
 
                 // 차량 앞으로 이동
                 controller.SetControl(speed, 0, false); // 차량 컨트롤러 앞으로 주행 명령
-                // With a controller the stop flag is only checked after each pause, so a stop can
-                // take up to a full move time plus a pause to take effect.
+                // With a controller the stop flag is only checked after each pause; MoveAllVehicles
+                // stops this coroutine and the vehicle sooner.
                 yield return new WaitForSeconds(forwardDuration);
 
                 // 정지
@@ -421,6 +422,14 @@ public class ObjectTriggerDualVehicleMovement : MonoBehaviour
         while (infiniteMovement && !shouldStopMoving);
 
         // 최종 정지
+        StopVehicle(vehicle, controller);
+    }
+
+    /// <summary>
+    /// 차량을 정지시키는 메서드 (최종 정지 및 이동 중단 시 사용)
+    /// </summary>
+    private void StopVehicle(GameObject vehicle, VehicleController controller)
+    {
         if (controller != null)
         {
             controller.SetControl(0, 0, false);
@@ -430,8 +439,6 @@ public class ObjectTriggerDualVehicleMovement : MonoBehaviour
             Rigidbody rb = vehicle.GetComponent<Rigidbody>();
             if (rb != null)
             {
-                // Zeroing velocity here matters only when the loop exits by itself; a
-                // StopCoroutine call skips this line.
                 rb.linearVelocity = Vector3.zero;
             }
         }
