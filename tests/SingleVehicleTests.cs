@@ -84,4 +84,73 @@ public class SingleVehicleTests
         TestScene.Run(0.5f);
         Assert.Equal(2.5f, vehicle.transform.position.z, 0.2f);
     }
+
+    [Fact]
+    public void RigidbodyVehicleGetsVelocityAlongItsForward()
+    {
+        GameObject vehicle = Vehicle();
+        vehicle.transform.forward = new Vector3(1f, 0f, 0f);
+        Rigidbody body = vehicle.AddComponent<Rigidbody>();
+        ObjectTriggerVehicleMovement zone = Zone(vehicle);
+        TestScene.Run(0.1f);
+
+        scene.Enter(zone);
+        TestScene.Run(0.5f);
+        Assert.Equal(new Vector3(5f, 0f, 0f), body.linearVelocity);
+        TestScene.Run(0.75f);
+        Assert.Equal(Vector3.zero, body.linearVelocity);
+        TestScene.Run(0.75f);
+        Assert.Equal(new Vector3(-5f, 0f, 0f), body.linearVelocity);
+        TestScene.Run(1.5f);
+        Assert.Equal(Vector3.zero, body.linearVelocity);
+        Assert.Equal(10f, vehicle.transform.position.x, 0.2f);
+    }
+
+    [Fact]
+    public void OnlyTheTriggerObjectStartsOneRun()
+    {
+        GameObject vehicle = Vehicle();
+        ObjectTriggerVehicleMovement zone = Zone(vehicle);
+        GameObject stranger = new GameObject("Stranger");
+        stranger.AddComponent<BoxCollider>();
+        TestScene.Run(0.1f);
+
+        stranger.transform.position = zone.transform.position;
+        TestScene.Run(0.5f);
+        Assert.Equal(0f, vehicle.transform.position.z);
+
+        scene.Enter(zone);
+        TestScene.Run(0.2f);
+        scene.Leave();
+        scene.Enter(zone);
+        TestScene.Run(0.8f);
+        Assert.Equal(5f, vehicle.transform.position.z, 0.2f);
+
+        TestScene.Run(3f);
+        scene.Leave();
+        scene.Enter(zone);
+        TestScene.Run(0.5f);
+        Assert.Equal(0f, vehicle.transform.position.z, 0.2f);
+    }
+
+    [Fact]
+    public void StopEndsTheRunAndRearmsTheTrigger()
+    {
+        GameObject vehicle = Vehicle();
+        ObjectTriggerVehicleMovement zone = Zone(vehicle, infiniteMovement: true);
+        TestScene.Run(0.1f);
+
+        scene.Enter(zone);
+        TestScene.Run(0.5f);
+        zone.StopVehicleMovement();
+        Engine.Step(TestScene.Frame);
+        float stopped = vehicle.transform.position.z;
+        TestScene.Run(1f);
+        Assert.Equal(stopped, vehicle.transform.position.z);
+
+        scene.Leave();
+        scene.Enter(zone);
+        TestScene.Run(0.5f);
+        Assert.Equal(stopped + 2.5f, vehicle.transform.position.z, 0.2f);
+    }
 }

@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using System.Reflection;
 using UnityEngine;
 using Xunit;
@@ -59,5 +60,31 @@ internal sealed class TestScene
         {
             Engine.Step(Frame);
         }
+    }
+
+    // Runs the action with the console captured: its output lines (Debug.Log, gizmos) and error lines (Debug.LogError).
+    public static (string[] output, string[] errors) Printed(Action action)
+    {
+        StringWriter output = new StringWriter();
+        StringWriter errors = new StringWriter();
+        TextWriter oldOutput = Console.Out;
+        TextWriter oldErrors = Console.Error;
+        Console.SetOut(output);
+        Console.SetError(errors);
+        try
+        {
+            action();
+        }
+        finally
+        {
+            Console.SetOut(oldOutput);
+            Console.SetError(oldErrors);
+        }
+        return (Lines(output), Lines(errors));
+    }
+
+    private static string[] Lines(StringWriter writer)
+    {
+        return writer.ToString().Split(Environment.NewLine, StringSplitOptions.RemoveEmptyEntries);
     }
 }
