@@ -24,9 +24,9 @@ public static class Program
         Set(trafficLight, "lights", lamps);
 
         // Zone 1: one vehicle, driven through its VehicleController
-        GameObject car = Vehicle("Car", new Vector3(5f, 0f, 0f));
+        GameObject car = NewObject("Car", new Vector3(5f, 0f, 0f));
         car.AddComponent<VehicleController>();
-        GameObject zone1 = Vehicle("Zone 1", new Vector3(0f, 0f, 0f));
+        GameObject zone1 = NewObject("Zone 1", new Vector3(0f, 0f, 0f));
         ObjectTriggerVehicleMovement single = zone1.AddComponent<ObjectTriggerVehicleMovement>();
         Set(single, "triggerObject", player);
         Set(single, "targetVehicle", car);
@@ -34,11 +34,11 @@ public static class Program
         Set(single, "debugMode", true);
 
         // Zone 2: two vehicles, one with a Rigidbody and one with only a Transform, facing along x
-        GameObject truck = Vehicle("Truck", new Vector3(25f, 0f, 0f));
+        GameObject truck = NewObject("Truck", new Vector3(25f, 0f, 0f));
         truck.AddComponent<Rigidbody>();
-        GameObject bus = Vehicle("Bus", new Vector3(25f, 0f, 10f));
+        GameObject bus = NewObject("Bus", new Vector3(25f, 0f, 10f));
         bus.transform.forward = new Vector3(1f, 0f, 0f);
-        GameObject zone2 = Vehicle("Zone 2", new Vector3(20f, 0f, 0f));
+        GameObject zone2 = NewObject("Zone 2", new Vector3(20f, 0f, 0f));
         ObjectTriggerDualVehicleMovement dual = zone2.AddComponent<ObjectTriggerDualVehicleMovement>();
         Set(dual, "triggerObject", player);
         Set(dual, "targetVehicle1", truck);
@@ -73,7 +73,7 @@ public static class Program
         Engine.DrawGizmos();
     }
 
-    private static GameObject Vehicle(string name, Vector3 position)
+    private static GameObject NewObject(string name, Vector3 position)
     {
         GameObject gameObject = new GameObject(name);
         gameObject.transform.position = position;
