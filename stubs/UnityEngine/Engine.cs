@@ -62,7 +62,8 @@ namespace UnityEngine
                 }
             }
 
-            foreach (GameObject zone in objects.ToList())
+            List<GameObject> scene = objects.ToList();
+            foreach (GameObject zone in scene)
             {
                 BoxCollider box = zone.GetComponent<BoxCollider>();
                 if (box == null || !box.isTrigger)
@@ -71,7 +72,7 @@ namespace UnityEngine
                 }
                 Vector3 min = zone.transform.position + box.center - box.size * 0.5f;
                 Vector3 max = zone.transform.position + box.center + box.size * 0.5f;
-                foreach (GameObject other in objects.ToList())
+                foreach (GameObject other in scene)
                 {
                     Collider collider = other.GetComponent<Collider>();
                     if (other == zone || collider == null)
