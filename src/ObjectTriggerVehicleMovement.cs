@@ -38,9 +38,8 @@ public class ObjectTriggerVehicleMovement : MonoBehaviour
     {
         // 초기화
         isTriggered = false;
-        isMoving = false;
-        // Start is also the reset called by StopVehicleMovement, so these flags are cleared even
-        // while MoveVehicle may still be running.
+        // Start is also the reset called by StopVehicleMovement, so isMoving is left to MoveVehicle,
+        // which clears it when the run really ends.
         triggerObjectId = -1;
 
         // 참조 검증
@@ -146,7 +145,7 @@ public class ObjectTriggerVehicleMovement : MonoBehaviour
                 targetTrafficLight.lightDuration[2] = 1e+25f;
             }
 
-            if (debugMode)
+            if (debugMode && targetVehicle != null)
             {
                 Debug.Log("ObjectTriggerVehicleMovement: 지정된 오브젝트 '" + triggerObject.name + "'가 트리거에 들어왔습니다. 차량 '" + targetVehicle.name + "' 이동 시작");
             }
@@ -161,8 +160,8 @@ public class ObjectTriggerVehicleMovement : MonoBehaviour
     /// </summary>
     public void StopVehicleMovement()
     {
-        // The flag is set before Start, which clears isMoving at once, so a new trigger can start
-        // a second coroutine while the old one is still finishing.
+        // The running coroutine sees the flag and clears isMoving when it ends; until then a new
+        // trigger is ignored.
         shouldStopMoving = true;
         // Start 메서드 실행하여 초기화
         Start();

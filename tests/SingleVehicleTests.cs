@@ -152,5 +152,13 @@ public class SingleVehicleTests
         scene.Enter(zone);
         TestScene.Run(0.5f);
         Assert.Equal(stopped + 2.5f, vehicle.transform.position.z, 0.2f);
+
+        // An entry just after a stop, before the run has seen it, starts no second run
+        scene.Leave();
+        zone.StopVehicleMovement();
+        scene.Enter(zone);
+        stopped = vehicle.transform.position.z;
+        TestScene.Run(1f);
+        Assert.Equal(stopped, vehicle.transform.position.z);
     }
 }
