@@ -42,6 +42,7 @@ public class ObjectTriggerDualVehicleMovement : MonoBehaviour
     private int triggerObjectId = -1;                            // 트리거 오브젝트의 ID
     private VehicleController vehicleController1;                // 첫 번째 차량 컨트롤러
     private VehicleController vehicleController2;                // 두 번째 차량 컨트롤러
+    private int movingVehicleCount = 0;                          // 이동 중인 차량 코루틴 수
     private Collider colliderComponent;                         // 콜라이더 컴포넌트
 
     private void Start()
@@ -49,8 +50,8 @@ public class ObjectTriggerDualVehicleMovement : MonoBehaviour
         // 초기화
         isTriggered = false;
         // Start doubles as the reset used by StopVehicleMovement, so every flag it clears here
-        // must be safe to clear while a movement coroutine may still be running.
-        isMoving = false;
+        // must be safe to clear while a movement coroutine may still be running; isMoving is left
+        // to MoveAllVehicles.
         triggerObjectId = -1;
 
         // 참조 검증
@@ -144,8 +145,8 @@ public class ObjectTriggerDualVehicleMovement : MonoBehaviour
             return;
         }
 
-        // 이미 트리거되었고 여러 번 트리거가 허용되지 않으면 무시
-        if (isTriggered && !canTriggerMultipleTimes)
+        // 이미 트리거되었으면 무시 (쿨다운 완료 또는 StopVehicleMovement 초기화 후 다시 트리거 가능)
+        if (isTriggered)
         {
             return;
         }
@@ -185,8 +186,8 @@ public class ObjectTriggerDualVehicleMovement : MonoBehaviour
     /// </summary>
     public void StopVehicleMovement()
     {
-        // Setting the flag first lets running coroutines see it; Start then clears isMoving and
-        // isTriggered at once, without waiting for the coroutines to notice the stop.
+        // Setting the flag first lets running coroutines see it; Start then clears isTriggered,
+        // and MoveAllVehicles clears isMoving once it has stopped the vehicles.
         shouldStopMoving = true;
         // Start 메서드 실행하여 초기화
         Start();
@@ -197,9 +198,8 @@ public class ObjectTriggerDualVehicleMovement : MonoBehaviour
     /// </summary>
     private IEnumerator MoveAllVehicles()
     {
-        // Unlike the single-vehicle script, isMoving is cleared only after a stop request, not
-        // when the vehicle coroutines end on their own, so with infiniteMovement off a second
-        // trigger stays blocked until StopVehicleMovement is called.
+        // isMoving is cleared after a stop request or once both vehicle coroutines end on their
+        // own, as they do with infiniteMovement off.
         isMoving = true;
 
         // 두 차량의 이동을 각각 다른 코루틴으로 시작
@@ -220,8 +220,8 @@ public class ObjectTriggerDualVehicleMovement : MonoBehaviour
                 vehicle2MoveSpeed, vehicle2ForwardDuration, vehicle2BackwardDuration, vehicle2PauseDuration, "차량 2"));
         }
 
-        // 이동 중단 요청이 있을 때까지 대기
-        while (!shouldStopMoving)
+        // 이동 중단 요청이 있거나 두 차량의 이동이 끝날 때까지 대기
+        while (!shouldStopMoving && movingVehicleCount > 0)
         {
             // The stop flag is polled every 0.1 s, so the vehicle coroutines may be stopped up to
             // that long after the request.
@@ -231,6 +231,7 @@ public class ObjectTriggerDualVehicleMovement : MonoBehaviour
         // 코루틴 중지
         if (vehicle1Coroutine != null) StopCoroutine(vehicle1Coroutine);
         if (vehicle2Coroutine != null) StopCoroutine(vehicle2Coroutine);
+        movingVehicleCount = 0;
 
         // 중지된 코루틴은 최종 정지를 실행하지 않으므로 여기서 차량 정지
         if (targetVehicle1 != null) StopVehicle(targetVehicle1, vehicleController1);
@@ -266,6 +267,8 @@ public class ObjectTriggerDualVehicleMovement : MonoBehaviour
             // against 4.6 s for vehicle 2 with the defaults.
             yield break;
         }
+
+        movingVehicleCount++;
 
         // With infiniteMovement off, exactly one forward-pause-backward-pause cycle runs unless a
         // stop comes first.
@@ -423,6 +426,7 @@ public class ObjectTriggerDualVehicleMovement : MonoBehaviour
 
         // 최종 정지
         StopVehicle(vehicle, controller);
+        movingVehicleCount--;
     }
 
     /// <summary>

@@ -68,4 +68,30 @@ public class DualVehicleTests
         TestScene.Run(1.5f);
         Assert.Equal(0f, vehicle1.transform.position.z, 0.2f);
     }
+
+    [Fact]
+    public void OneCycleEndsTheRunAndCooldownHoldsBackANewTrigger()
+    {
+        ObjectTriggerDualVehicleMovement zone = scene.Zone<ObjectTriggerDualVehicleMovement>(Vector3.zero);
+        GameObject vehicle1 = new GameObject("Vehicle 1");
+        TestScene.Set(zone, "targetVehicle1", vehicle1);
+        TestScene.Set(zone, "vehicle1ForwardDuration", 1f);
+        TestScene.Set(zone, "vehicle1BackwardDuration", 1f);
+        TestScene.Set(zone, "infiniteMovement", false);
+        TestScene.Set(zone, "canTriggerMultipleTimes", true);
+        TestScene.Run(0.1f);
+
+        scene.Enter(zone);
+        TestScene.Run(3.2f);
+        scene.Leave();
+        scene.Enter(zone);
+        TestScene.Run(0.5f);
+        Assert.Equal(0f, vehicle1.transform.position.z, 0.2f);
+
+        TestScene.Run(0.5f);
+        scene.Leave();
+        scene.Enter(zone);
+        TestScene.Run(0.5f);
+        Assert.Equal(2.5f, vehicle1.transform.position.z, 0.2f);
+    }
 }
