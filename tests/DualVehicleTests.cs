@@ -81,17 +81,6 @@ public class DualVehicleTests
         TestScene.Set(zone, "canTriggerMultipleTimes", true);
         TestScene.Run(0.1f);
 
-        scene.Enter(zone);
-        TestScene.Run(3.2f);
-        scene.Leave();
-        scene.Enter(zone);
-        TestScene.Run(0.5f);
-        Assert.Equal(0f, vehicle1.transform.position.z, 0.2f);
-
-        TestScene.Run(0.5f);
-        scene.Leave();
-        scene.Enter(zone);
-        TestScene.Run(0.5f);
-        Assert.Equal(2.5f, vehicle1.transform.position.z, 0.2f);
+        scene.CheckCooldownHoldsBackANewTrigger(zone, vehicle1);
     }
 }

@@ -71,18 +71,7 @@ public class SingleVehicleTests
         TestScene.Set(zone, "triggerCooldown", 1f);
         TestScene.Run(0.1f);
 
-        scene.Enter(zone);
-        TestScene.Run(3.2f);
-        scene.Leave();
-        scene.Enter(zone);
-        TestScene.Run(0.5f);
-        Assert.Equal(0f, vehicle.transform.position.z, 0.2f);
-
-        TestScene.Run(0.5f);
-        scene.Leave();
-        scene.Enter(zone);
-        TestScene.Run(0.5f);
-        Assert.Equal(2.5f, vehicle.transform.position.z, 0.2f);
+        scene.CheckCooldownHoldsBackANewTrigger(zone, vehicle);
     }
 
     [Fact]

@@ -62,6 +62,24 @@ internal sealed class TestScene
         }
     }
 
+    // With 1 s moves at 5 units/s, 0.5 s pauses and a 1 s cooldown: a one-cycle run ends at 3 s, an
+    // entry during the cooldown is ignored, and one after it starts a new run.
+    public void CheckCooldownHoldsBackANewTrigger(Component zone, GameObject vehicle)
+    {
+        Enter(zone);
+        Run(3.2f);
+        Leave();
+        Enter(zone);
+        Run(0.5f);
+        Assert.Equal(0f, vehicle.transform.position.z, 0.2f);
+
+        Run(0.5f);
+        Leave();
+        Enter(zone);
+        Run(0.5f);
+        Assert.Equal(2.5f, vehicle.transform.position.z, 0.2f);
+    }
+
     // Runs the action with the console captured: its output lines (Debug.Log, gizmos) and error lines (Debug.LogError).
     public static (string[] output, string[] errors) Printed(Action action)
     {
